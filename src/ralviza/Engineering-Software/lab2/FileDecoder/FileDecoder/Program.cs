@@ -17,6 +17,8 @@ namespace FileDecoder
                 //create windows form message boxes to use as gui instructions
                 MessageBox.Show("Select input file");
                 DialogResult result = fileTobeConverted.ShowDialog();
+                if (result != DialogResult.OK)
+                    return;
 
                 Stream fileStream = new FileStream(fileTobeConverted.FileName,
                                         FileMode.Open,
@@ -24,7 +26,10 @@ namespace FileDecoder
                                         FileShare.Read);
 
                 MessageBox.Show("Select output file");
+                fileTobeConverted.CheckFileExists = false;
                 result = fileTobeConverted.ShowDialog();
+                if (result != DialogResult.OK)
+                    return;
                 StreamWriter decodedFile = new StreamWriter(fileTobeConverted.FileName, false);
 
                 //stringbuilder built to store the sensor string data in the output file
