@@ -14,8 +14,7 @@ if [ "${1-}" != drive ]; then
   printf '\000\001\000\000\377\377\000\001\200\000\000\000\377\377\377\001\002\003' >> "$tmp/in.bin"
   cp "$tmp/in.bin" "$tmp/log.bin"
   # "-" cancels a dialog: the program ends cleanly and the log stays as it was
-  run -; code=$?; run "$tmp/in.bin" -; code=$code$?
-  [ $code = 00 ] && cmp "$tmp/log.bin" "$tmp/in.bin" && [ ! -e "$tmp/out.txt" ]
+  run - && run "$tmp/in.bin" - && cmp "$tmp/log.bin" "$tmp/in.bin" && [ ! -e "$tmp/out.txt" ]
   result $? "cancel at either dialog"
   # the output file is a new one
   run "$tmp/in.bin" "$tmp/out.txt"
