@@ -20,7 +20,7 @@ if [ "${1-}" != drive ]; then
   run "$tmp/in.bin" "$tmp/out.txt"
   printf 'X Gyro(deg/s) \t Y Gyro \t Z Gyro \t X Accel(mg) \t Y Accel \t Z Accel \t MTSposition\n%s\n%s\n' \
     $'0.5\t-0.5\t-163.84\t1\t-1\t8191.75\t0.001\t' $'0.005\t0\t-0.005\t0.25\t-8192\t0\t8388.607\t' > "$tmp/expected.txt"
-  cmp "$tmp/expected.txt" "$tmp/out.txt" || diff "$tmp/expected.txt" "$tmp/out.txt"
+  diff "$tmp/expected.txt" "$tmp/out.txt"
   result $? "decode to a new file"
   echo "$passed passed, $failed failed"; [ $failed = 0 ]; exit
 fi
