@@ -12,25 +12,25 @@ namespace FileDecoder
         static void Main(string[] args)
         {
             //create a file dialog to choose the input file
-            using (OpenFileDialog fileTobeConverted = new OpenFileDialog())
+            using (OpenFileDialog fileDialog = new OpenFileDialog())
             {
                 //create windows form message boxes to use as gui instructions
                 MessageBox.Show("Select input file");
-                DialogResult result = fileTobeConverted.ShowDialog();
+                DialogResult result = fileDialog.ShowDialog();
                 if (result != DialogResult.OK)
                     return;
 
-                Stream fileStream = new FileStream(fileTobeConverted.FileName,
+                Stream fileStream = new FileStream(fileDialog.FileName,
                                         FileMode.Open,
                                         FileAccess.Read, 
                                         FileShare.Read);
 
                 MessageBox.Show("Select output file");
-                fileTobeConverted.CheckFileExists = false;
-                result = fileTobeConverted.ShowDialog();
+                fileDialog.CheckFileExists = false;
+                result = fileDialog.ShowDialog();
                 if (result != DialogResult.OK)
                     return;
-                StreamWriter decodedFile = new StreamWriter(fileTobeConverted.FileName, false);
+                StreamWriter decodedFile = new StreamWriter(fileDialog.FileName, false);
 
                 //stringbuilder built to store the sensor string data in the output file
                 StringBuilder stringBuild = new StringBuilder();
