@@ -88,22 +88,19 @@ namespace FileDecoder
         //scale function for the accelerometer values
         public static double accelScale(short sensorData)
         {
-            double accelCalc = sensorData * 0.25;
-            return accelCalc;
+            return sensorData * 0.25;
         }
 
         //scale function for the gyro delta velocity values
         public static double deltaVelocityScale(short sensorData)
         {
-            double velocityCalc = sensorData * 2.5;
-            return velocityCalc;
+            return sensorData * 2.5;
         }
 
         //scale function for the gyro values
         public static double gyroScale(short sensorData)
         {
-            double gyroCalc = sensorData * .005;
-            return gyroCalc;
+            return sensorData * .005;
         }
     }
 }
